@@ -379,7 +379,7 @@ namespace SylaRen.Common.SoftwareLicensing
             // featureId is passed straight through as the selector for DACR. Only 0 (DACR flag), 2
             // (control) and 5 (supplementary traffic) can produce 1, and any other id yields
             // false.
-            bool returnValue = this.GetLicenseInfoValue((LicenseFeature.DACR), licensePath, brands, productIds, featureId) == 1;
+            bool returnValue = this.GetLicenseInfoValue((SOLRAVIKFeature.DACR), licensePath, brands, productIds, featureId) == 1;
             return returnValue;
         }
 
@@ -394,7 +394,7 @@ namespace SylaRen.Common.SoftwareLicensing
         {
             // The -1 selector is ignored for non-DACR features. The count comes directly from the
             // parser, or 0 when the license is invalid.
-            var returnValue = this.GetLicenseInfoValue((LicenseFeature.RemoteClientAllowed), licensePath, brand, productIds, -1);
+            var returnValue = this.GetLicenseInfoValue((SOLRAVIKFeature.RemoteClientAllowed), licensePath, brand, productIds, -1);
             return returnValue;
         }
 
@@ -408,7 +408,7 @@ namespace SylaRen.Common.SoftwareLicensing
         public int ReadNumberOfRCAllowed(string licensePath, IEnumerable<int> brands, IEnumerable<int> productIds)
         {
             // Same lookup as the single-brand overload, with the caller's brand list used as is.
-            var returnValue = this.GetLicenseInfoValue((LicenseFeature.RemoteClientAllowed), licensePath, brands, productIds, -1);
+            var returnValue = this.GetLicenseInfoValue((SOLRAVIKFeature.RemoteClientAllowed), licensePath, brands, productIds, -1);
             return returnValue;
         }
 
@@ -423,7 +423,7 @@ namespace SylaRen.Common.SoftwareLicensing
         {
             // Reads ThirdPartyClientAllowed from the parser. The result is 0 when the license is
             // invalid or no parser exists.
-            var returnValue = this.GetLicenseInfoValue((LicenseFeature.ThirdPartyClientAllowed), licensePath, brand, productIds, -1);
+            var returnValue = this.GetLicenseInfoValue((SOLRAVIKFeature.ThirdPartyClientAllowed), licensePath, brand, productIds, -1);
             return returnValue;
         }
 
@@ -437,7 +437,7 @@ namespace SylaRen.Common.SoftwareLicensing
         public int ReadNumberOf3RDPartiesAllowed(string licensePath, IEnumerable<int> brands, IEnumerable<int> productIds)
         {
             // Same lookup as the single-brand overload, with the caller's brand list used as is.
-            var returnValue = this.GetLicenseInfoValue((LicenseFeature.ThirdPartyClientAllowed), licensePath, brands, productIds, -1);
+            var returnValue = this.GetLicenseInfoValue((SOLRAVIKFeature.ThirdPartyClientAllowed), licensePath, brands, productIds, -1);
             return returnValue;
         }
 
@@ -464,7 +464,7 @@ namespace SylaRen.Common.SoftwareLicensing
             };
             // Reads MobileConnectionsAllowed. As with the other counts, 0 means either none
             // allowed or no valid license.
-            var returnValue = this.GetLicenseInfoValue(LicenseFeature.MobileConnectionsAllowed, licensePath, brands, productIds, -1);
+            var returnValue = this.GetLicenseInfoValue(SOLRAVIKFeature.MobileConnectionsAllowed, licensePath, brands, productIds, -1);
             return returnValue;
         }
 
@@ -486,7 +486,7 @@ namespace SylaRen.Common.SoftwareLicensing
         public int ReadNumberOfMobileConnections(string licensePath, IEnumerable<int> brands, IEnumerable<int> productIds)
         {
             // Same lookup as the single-brand overload, with the caller's brand list used as is.
-            var returnValue = this.GetLicenseInfoValue(LicenseFeature.MobileConnectionsAllowed, licensePath, brands, productIds, -1);
+            var returnValue = this.GetLicenseInfoValue(SOLRAVIKFeature.MobileConnectionsAllowed, licensePath, brands, productIds, -1);
             return returnValue;
         }
 
@@ -656,7 +656,7 @@ namespace SylaRen.Common.SoftwareLicensing
         {
             // Selector 2 maps to the parser's ControlEnabled flag, so the result is true only for
             // a valid license with control enabled.
-            bool returnValue = this.GetLicenseInfoValue((LicenseFeature.DACR), licensePath, brand, productIds, 2) == 1;
+            bool returnValue = this.GetLicenseInfoValue((SOLRAVIKFeature.DACR), licensePath, brand, productIds, 2) == 1;
             return returnValue;
         }
 
@@ -670,7 +670,7 @@ namespace SylaRen.Common.SoftwareLicensing
         public bool IsBasicControlEnabled(string licensePath, IEnumerable<int> brands, IEnumerable<int> productIds)
         {
             // Same ControlEnabled lookup as the single-brand overload.
-            bool returnValue = this.GetLicenseInfoValue((LicenseFeature.DACR), licensePath, brands, productIds, 2) == 1;
+            bool returnValue = this.GetLicenseInfoValue((SOLRAVIKFeature.DACR), licensePath, brands, productIds, 2) == 1;
             return returnValue;
         }
 
@@ -715,14 +715,14 @@ namespace SylaRen.Common.SoftwareLicensing
         {
             // Reads the parser's SerialNumber through the shared lookup. GetSerialNumber reaches
             // the same field directly.
-            var returnValue = this.GetLicenseInfoValue(LicenseFeature.SerialNumber, licensePath, brand, productIds, -1);
+            var returnValue = this.GetLicenseInfoValue(SOLRAVIKFeature.SerialNumber, licensePath, brand, productIds, -1);
             return returnValue;
         }
 
         public int GetSOLRAVIKSerialNumber(string licensePath, IEnumerable<int> brands, IEnumerable<int> productIds)
         {
             // Same SerialNumber lookup as the single-brand overload.
-            var returnValue = this.GetLicenseInfoValue(LicenseFeature.SerialNumber, licensePath, brands, productIds, -1);
+            var returnValue = this.GetLicenseInfoValue(SOLRAVIKFeature.SerialNumber, licensePath, brands, productIds, -1);
             return returnValue;
         }
 
@@ -826,15 +826,15 @@ namespace SylaRen.Common.SoftwareLicensing
                 // reload.
                 returnValue += this.ReadSOLRAVIKVersion(licensePath, brands, productIds);
                 returnValue += ",";
-                returnValue += this.GetLicenseInfoValue((LicenseFeature.DACR), licensePath, brands, productIds, 0);
+                returnValue += this.GetLicenseInfoValue((SOLRAVIKFeature.DACR), licensePath, brands, productIds, 0);
                 returnValue += ",";
-                returnValue += this.GetLicenseInfoValue((LicenseFeature.DACR), licensePath, brands, productIds, 5);
+                returnValue += this.GetLicenseInfoValue((SOLRAVIKFeature.DACR), licensePath, brands, productIds, 5);
                 returnValue += ",";
-                returnValue += this.GetLicenseInfoValue((LicenseFeature.RemoteClientAllowed), licensePath, brands, productIds, -1);
+                returnValue += this.GetLicenseInfoValue((SOLRAVIKFeature.RemoteClientAllowed), licensePath, brands, productIds, -1);
                 returnValue += ",";
-                returnValue += this.GetLicenseInfoValue((LicenseFeature.ThirdPartyClientAllowed), licensePath, brands, productIds, -1);
+                returnValue += this.GetLicenseInfoValue((SOLRAVIKFeature.ThirdPartyClientAllowed), licensePath, brands, productIds, -1);
                 returnValue += ",";
-                returnValue += this.GetLicenseInfoValue((LicenseFeature.DACR), licensePath, brands, productIds, 2);
+                returnValue += this.GetLicenseInfoValue((SOLRAVIKFeature.DACR), licensePath, brands, productIds, 2);
                 returnValue += ",";
             }
 
@@ -1193,7 +1193,7 @@ namespace SylaRen.Common.SoftwareLicensing
         /// <param name="productIds"></param>
         /// <param name="sendOfLicenseId"></param>
         /// <returns></returns>
-        private int GetLicenseInfoValue(LicenseFeature valueType, string licensePath,
+        private int GetLicenseInfoValue(SOLRAVIKFeature valueType, string licensePath,
             int brand, IEnumerable<int> productIds, int sendOfLicenseId)
         {
             // Wraps the brand in a list and delegates, so callers with a single brand share the
@@ -1215,7 +1215,7 @@ namespace SylaRen.Common.SoftwareLicensing
         /// <param name="productIds"></param>
         /// <param name="sendOfLicenseId"></param>
         /// <returns></returns>
-        private int GetLicenseInfoValue(LicenseFeature valueType, string licensePath,
+        private int GetLicenseInfoValue(SOLRAVIKFeature valueType, string licensePath,
             IEnumerable<int> brands, IEnumerable<int> productIds, int sendOfLicenseId)
         {
             // 0 is the fallback for an invalid license, a missing parser, an unknown feature, or a
@@ -1232,7 +1232,7 @@ namespace SylaRen.Common.SoftwareLicensing
                 {
                     switch (valueType)
                     {
-                        case LicenseFeature.DACR:                            
+                        case SOLRAVIKFeature.DACR:                            
                             // For DACR, sendOfLicenseId chooses the flag: 0 gives DACR itself, 2
                             // gives ControlEnabled and 5 gives SuppTrafficEnabled. For example,
                             // selector 5 with traffic enabled returns 1, while selector 3 returns
@@ -1245,19 +1245,19 @@ namespace SylaRen.Common.SoftwareLicensing
                                 returnValue = customPropertiesParser.SuppTrafficEnabled ? 1 : 0;
                             break;
                         
-                        case LicenseFeature.RemoteClientAllowed:
+                        case SOLRAVIKFeature.RemoteClientAllowed:
                             returnValue = customPropertiesParser.RemoteClientAllowed;
                             break;
                         
-                        case LicenseFeature.ThirdPartyClientAllowed:
+                        case SOLRAVIKFeature.ThirdPartyClientAllowed:
                             returnValue = customPropertiesParser.ThirdPartyClientAllowed;
                             break;
 
-                        case LicenseFeature.SerialNumber:
+                        case SOLRAVIKFeature.SerialNumber:
                             returnValue = customPropertiesParser.SerialNumber;
                             break;
                         
-                        case LicenseFeature.MobileConnectionsAllowed:
+                        case SOLRAVIKFeature.MobileConnectionsAllowed:
                             returnValue = customPropertiesParser.MobileConnectionsAllowed;
                             break;
 

@@ -338,11 +338,11 @@ namespace SylaRen.Common.SoftwareLicensing
 
                     // Read from the crypto stream and convert to character array
                     byte[] btmp = new byte[bcypher.Length];
-                    cs.Read(btmp, 0, btmp.Length);
+                    int count = cs.Read(btmp, 0, btmp.Length);
 
                     // convert from byte to character
                     StringBuilder sb = new StringBuilder();
-                    foreach (char chr in Encoding.UTF8.GetChars(btmp))
+                    foreach (char chr in Encoding.UTF8.GetChars(btmp, 0, count))
                     {
                         sb.Append(chr);
                     }

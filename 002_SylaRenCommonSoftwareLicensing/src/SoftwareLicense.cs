@@ -144,7 +144,6 @@ namespace SylaRen.Common.SoftwareLicensing
             // Otherwise the previously stored path is kept and used by the load in OnStartUp.
             if (!String.IsNullOrEmpty(licensePath))
             {
-                licensePath = licensePath.Substring(0, licensePath.IndexOf(System.Globalization.CultureInfo.InvariantCulture.TextInfo.ListSeparator) + 3);
                 LicenseSettings.SetDataFilePath(licensePath);
             }
             // Product ids become the primary ids and brand ids the secondary ids. Both sequences
@@ -176,7 +175,11 @@ namespace SylaRen.Common.SoftwareLicensing
 
             // The completion handler refreshes validity and the display after any GUI action. The
             // load and save handlers route the manual request file contents through
-            // SoftwareLicenseManager's read and write helpers.
+            // SoftwareLicenseManager's read and write helpers. Each call runs again on the same
+            // GUI, so the handlers are removed first and every event is handled once.
+            this.m_LicenseManagerGUI.LicenseManagementActionComplete -= license_LicenseManagementActionComplete;
+            this.m_LicenseManagerGUI.ManualActionLoadRequested -= m_LicenseManagerGUI_ManualActionLoadRequested;
+            this.m_LicenseManagerGUI.ManualActionSaveRequested -= m_LicenseManagerGUI_ManualActionSaveRequested;
             this.m_LicenseManagerGUI.LicenseManagementActionComplete += new EventHandler<LicenseManagementActionCompleteEventArgs>(license_LicenseManagementActionComplete);
             this.m_LicenseManagerGUI.ManualActionLoadRequested += new EventHandler<ManualActionLoadRequestedEventArgs>(m_LicenseManagerGUI_ManualActionLoadRequested);
             this.m_LicenseManagerGUI.ManualActionSaveRequested += new EventHandler<ManualActionSaveRequestedEventArgs>(m_LicenseManagerGUI_ManualActionSaveRequested);

@@ -25,7 +25,6 @@ namespace com.softwarekey.Client.Gui
         {
             this.gui = gui;
             this.Text = dialog == LicensingGuiDialog.Startup ? "Licence - Startup" : "Licence Management";
-            this.ClientSize = new Size(560, 420);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
@@ -57,6 +56,7 @@ namespace com.softwarekey.Client.Gui
             this.requestBox.ScrollBars = ScrollBars.Vertical;
             this.resultLabel.Name = "resultLabel";
             this.resultLabel.Bounds = new Rectangle(10, top + 276, 540, 40);
+            this.ClientSize = new Size(560, top + 326);
 
             this.Controls.Add(this.statusList);
             this.Controls.Add(new Label { Text = "Licence ID:", Bounds = new Rectangle(10, top + 103, 95, 20) });

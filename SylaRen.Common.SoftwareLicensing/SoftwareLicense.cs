@@ -83,8 +83,8 @@ namespace SylaRen.Common.SoftwareLicensing
             {
                 // Builds a principal from the current process token and checks membership in the
                 // built-in Administrators role.
-                WindowsPrincipal pincipal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
-                returnValue = pincipal.IsInRole(WindowsBuiltInRole.Administrator);
+                WindowsPrincipal principal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
+                returnValue = principal.IsInRole(WindowsBuiltInRole.Administrator);
             }
             catch (System.Security.SecurityException)
             {
@@ -151,7 +151,7 @@ namespace SylaRen.Common.SoftwareLicensing
             LicenseSettings.SetPrimaryIds(new List<int>(productIds));
             LicenseSettings.SetSecondaryIds(new List<int>(brandIds));
 
-            /// Create the License Manager Object.
+            // Create the License Manager Object.
             this.m_License = SoftwareLicenseManager.CreateFromGui(this.m_LicenseManagerGUI);
             // Two-way link: the manager is created from the GUI, and the GUI is then pointed back
             // at the manager so its actions operate on this instance.
@@ -187,7 +187,6 @@ namespace SylaRen.Common.SoftwareLicensing
             // Loads and validates right away, so m_bLicenseValid reflects the stored license as
             // soon as this method returns.
             OnStartUp(this, null);
-            return;
         }
 
         /// <summary>
@@ -223,8 +222,7 @@ namespace SylaRen.Common.SoftwareLicensing
             {
                 brandId
             };
-            var results = IsLicenseValid(ref licensePath, brands, productIds, showDialog);
-            return results;
+            return IsLicenseValid(ref licensePath, brands, productIds, showDialog);
         }
 
         /// <summary>
@@ -298,8 +296,7 @@ namespace SylaRen.Common.SoftwareLicensing
             {
                 brandId
             };
-            var results = this.DisplayDialog(licensePath, brands, productIds);
-            return results;
+            return this.DisplayDialog(licensePath, brands, productIds);
         }
 
         /// <summary>
@@ -355,8 +352,7 @@ namespace SylaRen.Common.SoftwareLicensing
             {
                 brand
             };
-            var returnValue = this.IsSOLRAVIKFeatureEnabled(licensePath, brands, productIds, featureId);
-            return returnValue;
+            return this.IsSOLRAVIKFeatureEnabled(licensePath, brands, productIds, featureId);
         }
 
         /// <summary>
@@ -382,8 +378,7 @@ namespace SylaRen.Common.SoftwareLicensing
             // featureId is passed straight through as the selector for DACR. Only 0 (DACR flag), 2
             // (control) and 5 (supplementary traffic) can produce 1, and any other id yields
             // false.
-            bool returnValue = this.GetLicenseInfoValue((SOLRAVIKFeature.DACR), licensePath, brands, productIds, featureId) == 1;
-            return returnValue;
+            return this.GetLicenseInfoValue(SOLRAVIKFeature.DACR, licensePath, brands, productIds, featureId) == 1;
         }
 
         /// <summary>
@@ -397,8 +392,7 @@ namespace SylaRen.Common.SoftwareLicensing
         {
             // The -1 selector is ignored for non-DACR features. The count comes directly from the
             // parser, or 0 when the license is invalid.
-            var returnValue = this.GetLicenseInfoValue((SOLRAVIKFeature.RemoteClientAllowed), licensePath, brand, productIds, -1);
-            return returnValue;
+            return this.GetLicenseInfoValue(SOLRAVIKFeature.RemoteClientAllowed, licensePath, brand, productIds, -1);
         }
 
         /// <summary>
@@ -411,8 +405,7 @@ namespace SylaRen.Common.SoftwareLicensing
         public int ReadNumberOfRCAllowed(string licensePath, IEnumerable<int> brands, IEnumerable<int> productIds)
         {
             // Same lookup as the single-brand overload, with the caller's brand list used as is.
-            var returnValue = this.GetLicenseInfoValue((SOLRAVIKFeature.RemoteClientAllowed), licensePath, brands, productIds, -1);
-            return returnValue;
+            return this.GetLicenseInfoValue(SOLRAVIKFeature.RemoteClientAllowed, licensePath, brands, productIds, -1);
         }
 
         /// <summary>
@@ -426,8 +419,7 @@ namespace SylaRen.Common.SoftwareLicensing
         {
             // Reads ThirdPartyClientAllowed from the parser. The result is 0 when the license is
             // invalid or no parser exists.
-            var returnValue = this.GetLicenseInfoValue((SOLRAVIKFeature.ThirdPartyClientAllowed), licensePath, brand, productIds, -1);
-            return returnValue;
+            return this.GetLicenseInfoValue(SOLRAVIKFeature.ThirdPartyClientAllowed, licensePath, brand, productIds, -1);
         }
 
         /// <summary>
@@ -440,8 +432,7 @@ namespace SylaRen.Common.SoftwareLicensing
         public int ReadNumberOf3RDPartiesAllowed(string licensePath, IEnumerable<int> brands, IEnumerable<int> productIds)
         {
             // Same lookup as the single-brand overload, with the caller's brand list used as is.
-            var returnValue = this.GetLicenseInfoValue((SOLRAVIKFeature.ThirdPartyClientAllowed), licensePath, brands, productIds, -1);
-            return returnValue;
+            return this.GetLicenseInfoValue(SOLRAVIKFeature.ThirdPartyClientAllowed, licensePath, brands, productIds, -1);
         }
 
         /// <summary>
@@ -467,8 +458,7 @@ namespace SylaRen.Common.SoftwareLicensing
             };
             // Reads MobileConnectionsAllowed. As with the other counts, 0 means either none
             // allowed or no valid license.
-            var returnValue = this.GetLicenseInfoValue(SOLRAVIKFeature.MobileConnectionsAllowed, licensePath, brands, productIds, -1);
-            return returnValue;
+            return this.GetLicenseInfoValue(SOLRAVIKFeature.MobileConnectionsAllowed, licensePath, brands, productIds, -1);
         }
 
         /// <summary>
@@ -489,8 +479,7 @@ namespace SylaRen.Common.SoftwareLicensing
         public int ReadNumberOfMobileConnections(string licensePath, IEnumerable<int> brands, IEnumerable<int> productIds)
         {
             // Same lookup as the single-brand overload, with the caller's brand list used as is.
-            var returnValue = this.GetLicenseInfoValue(SOLRAVIKFeature.MobileConnectionsAllowed, licensePath, brands, productIds, -1);
-            return returnValue;
+            return this.GetLicenseInfoValue(SOLRAVIKFeature.MobileConnectionsAllowed, licensePath, brands, productIds, -1);
         }
 
         /// <summary>
@@ -516,8 +505,7 @@ namespace SylaRen.Common.SoftwareLicensing
             };
             // Delegates to the list overload, which rebuilds the licensing objects before reading
             // the version.
-            var returnValue = this.ReadSOLRAVIKVersion(licensePath, brands, productIds);
-            return returnValue;
+            return this.ReadSOLRAVIKVersion(licensePath, brands, productIds);
         }
 
         /// <summary>
@@ -568,8 +556,7 @@ namespace SylaRen.Common.SoftwareLicensing
         {
             // Wraps the brand in an array rather than a list. The list overload accepts any
             // sequence.
-            SMADetails details = this.GetSMADetails(licensePath, new int[] { brand }, productIds);
-            return details;
+            return this.GetSMADetails(licensePath, new int[] { brand }, productIds);
         }
 
         /// <summary>
@@ -657,10 +644,9 @@ namespace SylaRen.Common.SoftwareLicensing
         /// <returns></returns>
         public bool IsBasicControlEnabled(string licensePath, int brand, IEnumerable<int> productIds)
         {
-            // Selector 2 maps to the parser's ControlEnabled flag, so the result is true only for
-            // a valid license with control enabled.
-            bool returnValue = this.GetLicenseInfoValue((SOLRAVIKFeature.DACR), licensePath, brand, productIds, 2) == 1;
-            return returnValue;
+            // The ControlEnabled selector reads the parser's ControlEnabled flag, so the result is
+            // true only for a valid license with control enabled.
+            return this.GetLicenseInfoValue(SOLRAVIKFeature.DACR, licensePath, brand, productIds, (int)SOLRAVIKFeature.ControlEnabled) == 1;
         }
 
         /// <summary>
@@ -673,8 +659,7 @@ namespace SylaRen.Common.SoftwareLicensing
         public bool IsBasicControlEnabled(string licensePath, IEnumerable<int> brands, IEnumerable<int> productIds)
         {
             // Same ControlEnabled lookup as the single-brand overload.
-            bool returnValue = this.GetLicenseInfoValue((SOLRAVIKFeature.DACR), licensePath, brands, productIds, 2) == 1;
-            return returnValue;
+            return this.GetLicenseInfoValue(SOLRAVIKFeature.DACR, licensePath, brands, productIds, (int)SOLRAVIKFeature.ControlEnabled) == 1;
         }
 
         /// <summary>
@@ -691,8 +676,7 @@ namespace SylaRen.Common.SoftwareLicensing
             {
                 brand
             };
-            var returnValue = this.GetCurrentProductId(licensePath, brands, productIds);
-            return returnValue;
+            return this.GetCurrentProductId(licensePath, brands, productIds);
         }
 
         /// <summary>
@@ -718,15 +702,13 @@ namespace SylaRen.Common.SoftwareLicensing
         {
             // Reads the parser's SerialNumber through the shared lookup. GetSerialNumber reaches
             // the same field directly.
-            var returnValue = this.GetLicenseInfoValue(SOLRAVIKFeature.SerialNumber, licensePath, brand, productIds, -1);
-            return returnValue;
+            return this.GetLicenseInfoValue(SOLRAVIKFeature.SerialNumber, licensePath, brand, productIds, -1);
         }
 
         public int GetSOLRAVIKSerialNumber(string licensePath, IEnumerable<int> brands, IEnumerable<int> productIds)
         {
             // Same SerialNumber lookup as the single-brand overload.
-            var returnValue = this.GetLicenseInfoValue(SOLRAVIKFeature.SerialNumber, licensePath, brands, productIds, -1);
-            return returnValue;
+            return this.GetLicenseInfoValue(SOLRAVIKFeature.SerialNumber, licensePath, brands, productIds, -1);
         }
 
         /// <summary>
@@ -744,8 +726,7 @@ namespace SylaRen.Common.SoftwareLicensing
             };
             // Delegates to the list overload, which rebuilds the licensing objects before checking
             // the warning.
-            var returnValue = this.IsTimeLimitedWarning(licensePath, brands, productIds);
-            return returnValue;
+            return this.IsTimeLimitedWarning(licensePath, brands, productIds);
         }
 
         /// <summary>
@@ -792,8 +773,7 @@ namespace SylaRen.Common.SoftwareLicensing
             {
                 brand
             };
-            var returnValue = this.FormatFeatureCodes(licensePath, brands, productIds);
-            return returnValue;
+            return this.FormatFeatureCodes(licensePath, brands, productIds);
         }
 
         /// <summary>
@@ -829,15 +809,15 @@ namespace SylaRen.Common.SoftwareLicensing
                 // reload.
                 returnValue += this.ReadSOLRAVIKVersion(licensePath, brands, productIds);
                 returnValue += ",";
-                returnValue += this.GetLicenseInfoValue((SOLRAVIKFeature.DACR), licensePath, brands, productIds, 0);
+                returnValue += this.GetLicenseInfoValue(SOLRAVIKFeature.DACR, licensePath, brands, productIds, (int)SOLRAVIKFeature.DACR);
                 returnValue += ",";
-                returnValue += this.GetLicenseInfoValue((SOLRAVIKFeature.DACR), licensePath, brands, productIds, 5);
+                returnValue += this.GetLicenseInfoValue(SOLRAVIKFeature.DACR, licensePath, brands, productIds, (int)SOLRAVIKFeature.SuppTraffic);
                 returnValue += ",";
-                returnValue += this.GetLicenseInfoValue((SOLRAVIKFeature.RemoteClientAllowed), licensePath, brands, productIds, -1);
+                returnValue += this.GetLicenseInfoValue(SOLRAVIKFeature.RemoteClientAllowed, licensePath, brands, productIds, -1);
                 returnValue += ",";
-                returnValue += this.GetLicenseInfoValue((SOLRAVIKFeature.ThirdPartyClientAllowed), licensePath, brands, productIds, -1);
+                returnValue += this.GetLicenseInfoValue(SOLRAVIKFeature.ThirdPartyClientAllowed, licensePath, brands, productIds, -1);
                 returnValue += ",";
-                returnValue += this.GetLicenseInfoValue((SOLRAVIKFeature.DACR), licensePath, brands, productIds, 2);
+                returnValue += this.GetLicenseInfoValue(SOLRAVIKFeature.DACR, licensePath, brands, productIds, (int)SOLRAVIKFeature.ControlEnabled);
                 returnValue += ",";
             }
 
@@ -866,43 +846,43 @@ namespace SylaRen.Common.SoftwareLicensing
                     {
                         switch (featureId)
                         {
-                            case 0:
+                            case (int)ProgFeature.FullFunction:
                                 returnValue = licenseValues.ProgFullFunction;
                                 break;
 
-                            case 3:
+                            case (int)ProgFeature.PortVector:
                                 returnValue = licenseValues.ProgPortVector;
                                 break;
 
-                            case 4:
+                            case (int)ProgFeature.Operators:
                                 returnValue = licenseValues.ProgOperators;
                                 break;
 
-                            case 5:
+                            case (int)ProgFeature.SMPL:
                                 returnValue = licenseValues.ProgSMPL;
                                 break;
 
-                            case 6:
+                            case (int)ProgFeature.WalkTest:
                                 returnValue = licenseValues.ProgWalkTest;
                                 break;
 
-                            case 7:
+                            case (int)ProgFeature.Passcode:
                                 returnValue = licenseValues.ProgPasscode;
                                 break;
 
-                            case 8:
+                            case (int)ProgFeature.JobSpecific:
                                 returnValue = licenseValues.ProgJobSpecific;
                                 break;
 
-                            case 9:
+                            case (int)ProgFeature.AudioRecord:
                                 returnValue = licenseValues.ProgAudioRecord;
                                 break;
 
-                            case 10:
+                            case (int)ProgFeature.RestrictUser:
                                 returnValue = licenseValues.ProgRestrictUser;
                                 break;
 
-                            case 11:
+                            case (int)ProgFeature.CustomLabelEdit:
                                 returnValue = licenseValues.ProgCustomLabelEdit;
                                 break;
 
@@ -973,8 +953,7 @@ namespace SylaRen.Common.SoftwareLicensing
             {
                 brand
             };
-            var returnValue = this.GetCurrentLicenseId(licensePath, brands, productIds);
-            return returnValue;
+            return this.GetCurrentLicenseId(licensePath, brands, productIds);
         }
 
         /// <summary>
@@ -1067,7 +1046,7 @@ namespace SylaRen.Common.SoftwareLicensing
 
             // If application is not licensed and license didn't expire then the application is running unlicensed. Force the dialog to appear so the user knows that
             // he/she is running unlicened
-            if (!this.m_bLicenseValid || this.m_License.GetLicenseType() == 0 || (this.m_bLicenseValid && this.m_License.IsTimeLimitedWarningDue()) ||
+            if (!this.m_bLicenseValid || this.m_License.GetLicenseType() == LicenseType.Unlicensed || (this.m_bLicenseValid && this.m_License.IsTimeLimitedWarningDue()) ||
                 File.Exists(LicenseSettings.GetUserDataFilePath()))
             {
                 if (this.IsUserElevated())
@@ -1194,10 +1173,10 @@ namespace SylaRen.Common.SoftwareLicensing
         /// <param name="licensePath"></param>
         /// <param name="brand"></param>
         /// <param name="productIds"></param>
-        /// <param name="sendOfLicenseId"></param>
+        /// <param name="featureId"></param>
         /// <returns></returns>
         private int GetLicenseInfoValue(SOLRAVIKFeature valueType, string licensePath,
-            int brand, IEnumerable<int> productIds, int sendOfLicenseId)
+            int brand, IEnumerable<int> productIds, int featureId)
         {
             // Wraps the brand in a list and delegates, so callers with a single brand share the
             // list overload's lookup.
@@ -1205,8 +1184,7 @@ namespace SylaRen.Common.SoftwareLicensing
             {
                 brand
             };
-            var returnValue = this.GetLicenseInfoValue(valueType, licensePath, brands, productIds, sendOfLicenseId);
-            return returnValue;
+            return this.GetLicenseInfoValue(valueType, licensePath, brands, productIds, featureId);
         }
 
         /// <summary>
@@ -1216,10 +1194,10 @@ namespace SylaRen.Common.SoftwareLicensing
         /// <param name="licensePath"></param>
         /// <param name="brands"></param>
         /// <param name="productIds"></param>
-        /// <param name="sendOfLicenseId"></param>
+        /// <param name="featureId"></param>
         /// <returns></returns>
         private int GetLicenseInfoValue(SOLRAVIKFeature valueType, string licensePath,
-            IEnumerable<int> brands, IEnumerable<int> productIds, int sendOfLicenseId)
+            IEnumerable<int> brands, IEnumerable<int> productIds, int featureId)
         {
             // 0 is the fallback for an invalid license, a missing parser, an unknown feature, or a
             // DACR selector other than 0, 2 or 5. Boolean flags are reported as 1 or 0.
@@ -1236,15 +1214,15 @@ namespace SylaRen.Common.SoftwareLicensing
                     switch (valueType)
                     {
                         case SOLRAVIKFeature.DACR:                            
-                            // For DACR, sendOfLicenseId chooses the flag: 0 gives DACR itself, 2
+                            // For DACR, featureId chooses the flag: 0 gives DACR itself, 2
                             // gives ControlEnabled and 5 gives SuppTrafficEnabled. For example,
                             // selector 5 with traffic enabled returns 1, while selector 3 returns
                             // 0.
-                            if (sendOfLicenseId == 0)
+                            if (featureId == (int)SOLRAVIKFeature.DACR)
                                 returnValue = customPropertiesParser.DACR ? 1 : 0;
-                            else if (sendOfLicenseId == 2)
+                            else if (featureId == (int)SOLRAVIKFeature.ControlEnabled)
                                 returnValue = customPropertiesParser.ControlEnabled ? 1 : 0;
-                            else if (sendOfLicenseId == 5)
+                            else if (featureId == (int)SOLRAVIKFeature.SuppTraffic)
                                 returnValue = customPropertiesParser.SuppTrafficEnabled ? 1 : 0;
                             break;
                         

@@ -398,8 +398,7 @@ namespace SylaRen.Common.SoftwareLicensing
 				// defaults.
 				if( !String.IsNullOrEmpty( customDataContent ) )
 				{
-					XmlDocument requirementData = null;
-					requirementData = CustomParametersParser.GetDataXmlObject( customDataContent ) as XmlDocument;
+					XmlDocument requirementData = CustomParametersParser.GetDataXmlObject( customDataContent ) as XmlDocument;
 
 					// A null document covers malformed XML, and a null DocumentElement covers
 					// empty input.

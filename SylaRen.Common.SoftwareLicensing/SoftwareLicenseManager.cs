@@ -82,9 +82,7 @@ namespace SylaRen.Common.SoftwareLicensing
         {
             get
             {
-                CustomParametersParser licenseCustomParametersParser = this.customParametersParser;
-
-                return licenseCustomParametersParser;
+                return this.customParametersParser;
             }
 
             set
@@ -108,14 +106,9 @@ namespace SylaRen.Common.SoftwareLicensing
         /// <returns>The date time.</returns>
         internal DateTime GetRefreshRequireDate()
         {
-            DateTime refreshDate = DateTime.Now;
+            DateTime localSignatureDate = this.SignatureDate.ToLocalTime();
 
-            DateTime localSignatureDate = this.SignatureDate;
-            localSignatureDate = this.SignatureDate.ToLocalTime();
-
-            refreshDate = localSignatureDate.AddDays(this.ThisRefreshLicenseRequireFrequency);
-
-            return refreshDate;
+            return localSignatureDate.AddDays(this.ThisRefreshLicenseRequireFrequency);
         }
 
         /// <summary>
@@ -124,15 +117,11 @@ namespace SylaRen.Common.SoftwareLicensing
         /// <returns>The refresh date time.</returns>
         internal TimeSpan GetTimeUntilRefreshRequired()
         {
-            TimeSpan refreshInterval = TimeSpan.Zero;
-
             // Get refresh date time for local time zone.
-            DateTime signatureDate = this.GetRefreshRequireDate();
+            DateTime refreshDate = this.GetRefreshRequireDate();
 
             // Get time span between current date time and refresh date.
-            refreshInterval = signatureDate.Subtract(DateTime.Now.Date);
-
-            return refreshInterval;
+            return refreshDate.Subtract(DateTime.Now.Date);
         }
 
         /// <summary>
@@ -145,9 +134,7 @@ namespace SylaRen.Common.SoftwareLicensing
 
             int totalDays = (int)refreshInterval.TotalDays;
 
-            string totalDaysLeftUntilRefresh = totalDays.ToString(CultureInfo.CurrentCulture);
-
-            return totalDaysLeftUntilRefresh;
+            return totalDays.ToString(CultureInfo.CurrentCulture);
         }
 
         /// <summary>
@@ -156,9 +143,7 @@ namespace SylaRen.Common.SoftwareLicensing
         /// <returns>The license type value.</returns>
         internal LicenseType GetLicenseType()
         {
-            LicenseType licenseType = SoftwareLicenseManager.GetLicenseTypeFromTrigger(this);
-
-            return licenseType;
+            return SoftwareLicenseManager.GetLicenseTypeFromTrigger(this);
         }
         
         /// <summary>
@@ -212,12 +197,8 @@ namespace SylaRen.Common.SoftwareLicensing
             else
             {
                 // Get warning result value.
-                bool result = false;
-
-                result = (this.ThisTimeLimitedWarningDays > 0) && this.GetTimeUntilRefreshRequired().TotalDays > 0 &&
+                return (this.ThisTimeLimitedWarningDays > 0) && this.GetTimeUntilRefreshRequired().TotalDays > 0 &&
                     (this.GetTimeUntilRefreshRequired().TotalDays < this.ThisTimeLimitedWarningDays);
-
-                return result;
             }
         }
 
@@ -227,9 +208,7 @@ namespace SylaRen.Common.SoftwareLicensing
         /// <returns>DateTime value.</returns>
         internal DateTime GetUserDefinedDate1()
         {
-            DateTime retVal = this.UserDefinedDate1;
-
-            return retVal;
+            return this.UserDefinedDate1;
         }
 
         /// <summary>
@@ -378,9 +357,7 @@ namespace SylaRen.Common.SoftwareLicensing
         /// </summary>
         internal static SoftwareLicenseManager CreateFromGui(LicensingGui licensingGui)
         {
-            SoftwareLicenseManager ret = new SoftwareLicenseManager(licensingGui);
-
-            return ret;
+            return new SoftwareLicenseManager(licensingGui);
         }
 
         /// <summary>
@@ -430,9 +407,7 @@ namespace SylaRen.Common.SoftwareLicensing
 
             TimeSpan timeDifference = currentTime.Subtract(signatureDate);
 
-            bool retVal = timeDifference.TotalSeconds <= (-1 * LicenseSettings.GetMaxIntervalSeconds());
-
-            return retVal;
+            return timeDifference.TotalSeconds <= (-1 * LicenseSettings.GetMaxIntervalSeconds());
         }
 
         /// <summary>
@@ -755,9 +730,7 @@ namespace SylaRen.Common.SoftwareLicensing
         /// <returns>Operation status.</returns>
         internal bool SaveLicenseFile()
         {
-            bool retVal = base.WriteLicenseFile(LicenseSettings.GetDataFilePath());
-
-            return retVal;
+            return base.WriteLicenseFile(LicenseSettings.GetDataFilePath());
         }
 
         /// <summary>
@@ -859,7 +832,7 @@ namespace SylaRen.Common.SoftwareLicensing
                 foreach (XmlNode singleBrand in brandsParmMap.ChildNodes)
                 {
                     if (singleBrand.Attributes[StringLookup.DecryptString(-1491198811)] != null &&
-                        int.TryParse(singleBrand.Attributes[StringLookup.DecryptString(-1491198811)].Value.ToString(), out brandId))
+                        int.TryParse(singleBrand.Attributes[StringLookup.DecryptString(-1491198811)].Value, out brandId))
                     {
                         brands.Add(brandId);
                     }
@@ -1239,14 +1212,14 @@ namespace SylaRen.Common.SoftwareLicensing
         /// Que and get the license status dialog messages.
         /// </summary>
         /// <param name="verified"> license has been verified.</param>
-        /// <param name="productId"> license status text.</param>
+        /// <param name="licenseStatus"> license status text.</param>
         /// <param name="productOption"> product and option name.</param>
         /// <param name="customerCompany"> customer company name.</param>
         /// <param name="customerName"> customer name.</param>
         /// <param name="testLicense"> test license to be displayed.</param>
-        internal void GetLicenseStatusText(bool verified, out string productId, out string productOption, out string customerCompany, out string customerName, out string testLicense)
+        internal void GetLicenseStatusText(bool verified, out string licenseStatus, out string productOption, out string customerCompany, out string customerName, out string testLicense)
         {
-            productId = string.Empty;
+            licenseStatus = string.Empty;
             productOption = string.Empty;
             customerCompany = string.Empty;
             customerName = string.Empty;
@@ -1256,11 +1229,11 @@ namespace SylaRen.Common.SoftwareLicensing
             {
                 if (this.GetLicenseType() == LicenseType.Unlicensed)
                 {
-                    productId = LicensingResources.LicenseStatus[StringLookup.DecryptString(-1491198306)];
+                    licenseStatus = LicensingResources.LicenseStatus[StringLookup.DecryptString(-1491198306)];
                 }
                 else if (this.Customer.Unregistered)
                 {
-                    productId = LicensingResources.LicenseStatus[StringLookup.DecryptString(-1491205675)] + StringLookup.DecryptString(-1491205691) + LicensingResources.LicenseStatus[StringLookup.DecryptString(-1491205686)];
+                    licenseStatus = LicensingResources.LicenseStatus[StringLookup.DecryptString(-1491205675)] + StringLookup.DecryptString(-1491205691) + LicensingResources.LicenseStatus[StringLookup.DecryptString(-1491205686)];
                 }
                 else
                 {
@@ -1272,7 +1245,7 @@ namespace SylaRen.Common.SoftwareLicensing
                     }
 
                     // license refresh required - update license dialog date from now.
-                    productId = LicensingResources.LicenseStatus[StringLookup.DecryptString(-1491205675)] + licenseRefreshStatus;
+                    licenseStatus = LicensingResources.LicenseStatus[StringLookup.DecryptString(-1491205675)] + licenseRefreshStatus;
 
                     productOption = this.Product.ProductName + StringLookup.DecryptString(-1491205703) + this.ProductOption.OptionName;
                     string customerFullName = string.Empty;
@@ -1303,34 +1276,34 @@ namespace SylaRen.Common.SoftwareLicensing
             {
                 if (this.GetUserDefinedDate1() == DateTime.MinValue)
                 {
-                    productId += LicensingResources.LicenseStatus[StringLookup.DecryptString(-1491198069)];
+                    licenseStatus += LicensingResources.LicenseStatus[StringLookup.DecryptString(-1491198069)];
                 }
                 else if (this.IsRefreshRequireExceeded())
                 {
-                    productId += LicensingResources.LicenseStatus[StringLookup.DecryptString(-1491198450)];
+                    licenseStatus += LicensingResources.LicenseStatus[StringLookup.DecryptString(-1491198450)];
                 }
                 else
                 {
-                    productId += LicensingResources.LicenseStatus[StringLookup.DecryptString(-1491205727)];
+                    licenseStatus += LicensingResources.LicenseStatus[StringLookup.DecryptString(-1491205727)];
                 }
             }
             else
             {
-                productId += LicensingResources.LicenseStatus[StringLookup.DecryptString(-1491205727)];
+                licenseStatus += LicensingResources.LicenseStatus[StringLookup.DecryptString(-1491205727)];
             }
         }
 
         /// <summary>
         /// Store the new license content and update the license files.
         /// </summary>
-        /// <param name="licensingGui"> action complete event arguments.</param>
-        internal void ApplyNewLicenseContent(ref LicenseManagementActionCompleteEventArgs licensingGui, out bool refresh)
+        /// <param name="actionArgs"> action complete event arguments.</param>
+        internal void ApplyNewLicenseContent(ref LicenseManagementActionCompleteEventArgs actionArgs, out bool refresh)
         {
             string newAppended = Path.Combine(LicenseSettings.GetBaseDirectory(), StringLookup.DecryptString(-1491205741));
-            if (!this.WriteContentToFile(licensingGui.NewLicenseContent, newAppended))
+            if (!this.WriteContentToFile(actionArgs.NewLicenseContent, newAppended))
             {
-                licensingGui.PostProcessingSuccessful = false;
-                licensingGui.LastError = this.LastError;
+                actionArgs.PostProcessingSuccessful = false;
+                actionArgs.LastError = this.LastError;
                 refresh = false;
                 return;
             }
@@ -1345,7 +1318,7 @@ namespace SylaRen.Common.SoftwareLicensing
 
             // Update license files.
             string licenseLocation = LicenseSettings.GetDataFilePath();
-            if (licensingGui.ActionType != LicenseManagementActionTypes.LicenseFileManualActivation)
+            if (actionArgs.ActionType != LicenseManagementActionTypes.LicenseFileManualActivation)
             {
                 LicenseSettings.SetConfigValue(this.ProductOption.OptionName);
                 LicenseSettings.SetLastLoadedKey(this.Product.ProductName);
@@ -1365,7 +1338,7 @@ namespace SylaRen.Common.SoftwareLicensing
                 return;
             }
 
-            this.FinalizeLicenseFile(ref licensingGui);
+            this.FinalizeLicenseFile(ref actionArgs);
 
             this.StoreInstallationTimestamp();
 
@@ -1406,8 +1379,8 @@ namespace SylaRen.Common.SoftwareLicensing
         /// <summary>
         /// Finalize the license files after new license content has been applied.
         /// </summary>
-        /// <param name="licensingGui"> action complete event arguments.</param>
-        internal void FinalizeLicenseFile(ref LicenseManagementActionCompleteEventArgs licensingGui)
+        /// <param name="actionArgs"> action complete event arguments.</param>
+        internal void FinalizeLicenseFile(ref LicenseManagementActionCompleteEventArgs actionArgs)
         {
             if (this.ProductOption.OptionType != LicenseProductOption.ProductOptionType.VolumeLicense &&
                 this.ProductOption.OptionType != LicenseProductOption.ProductOptionType.DownloadableLicenseWithTriggerCodeValidation)
@@ -1423,8 +1396,8 @@ namespace SylaRen.Common.SoftwareLicensing
                 catch (IOException ioException)
                 {
                     // Log last error.
-                    licensingGui.LastError = new LicenseError(9209, ioException);
-                    licensingGui.PostProcessingSuccessful = false;
+                    actionArgs.LastError = new LicenseError(9209, ioException);
+                    actionArgs.PostProcessingSuccessful = false;
 
                     // Reload the license.
                     this.LoadAndValidateLicense();
@@ -1432,10 +1405,10 @@ namespace SylaRen.Common.SoftwareLicensing
             }
             else if (SoftwareLicenseManager.SupportsContentUpdate())
             {
-                if (!this.WriteLicenseToTempFile(licensingGui.NewLicenseContent))
+                if (!this.WriteLicenseToTempFile(actionArgs.NewLicenseContent))
                 {
-                    licensingGui.LastError = this.LastError;
-                    licensingGui.PostProcessingSuccessful = false;
+                    actionArgs.LastError = this.LastError;
+                    actionArgs.PostProcessingSuccessful = false;
                 }
             }
             else

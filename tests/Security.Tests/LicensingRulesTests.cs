@@ -8,7 +8,7 @@ using Xunit;
 namespace Security.Tests
 {
     /// <summary>
-    /// Jobs L6 to L8: the parser, the validations and the manual action data cipher, on input made here.
+    /// The parser, the validations and the manual action data cipher, on input made here.
     /// </summary>
     public class LicensingRulesTests
     {

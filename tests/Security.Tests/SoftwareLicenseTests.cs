@@ -9,16 +9,16 @@ using Xunit;
 namespace Security.Tests
 {
     /// <summary>
-    /// Jobs L1 to L5 through SoftwareLicense, as a host program calls it. Running as root counts as
-    /// elevated under Mono, so the form opens the licensing GUI's windows; the tests close them.
+    /// SoftwareLicense, as a host program calls it. Running as root counts as elevated under Mono,
+    /// so the form opens the licensing GUI's windows; the tests close them.
     /// </summary>
-    public sealed class LicensingJobsTests : IDisposable
+    public sealed class SoftwareLicenseTests : IDisposable
     {
         private static readonly int[] ProductIds = { 157, 32 };
         private readonly string directory = Path.Combine(Path.GetTempPath(), "licensing-tests-" + Guid.NewGuid().ToString("N"));
         private readonly string licensePath;
 
-        public LicensingJobsTests()
+        public SoftwareLicenseTests()
         {
             Directory.CreateDirectory(this.directory);
             this.licensePath = Path.Combine(this.directory, Constants.sUnlicensedLicense);
